@@ -34,6 +34,17 @@ namespace MSDEAssist
 			base.Dispose( disposing );
 		}
  
+		/// <summary>
+		/// Under Mono, ShowDialog disables every open form, this one too when it was shown before and
+		/// is only hidden, as OnProcessEnd does. Enabling it again once it shows keeps OK usable.
+		/// </summary>
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			if (Visible)
+				Enabled = true;
+			base.OnVisibleChanged(e);
+		}
+
 		private void SetEvents(DMOHelper helper)
 		{
 			helper.ProcessBegin	+= new MSDEAssist.DMOHelper.ProgressEventHandler(this.OnProcessBegin);
