@@ -91,6 +91,16 @@ namespace SQLDMO
 			Notify("PercentComplete", percent + " percent processed.", (int)percent);
 		}
 
+		/// <summary>
+		/// Ends an operation: with no bytes copied, Copy reported no progress, so 100 is reported here.
+		/// </summary>
+		protected void Finish(long total, string message)
+		{
+			if (total == 0)
+				NotifyPercent(100);
+			Notify("Complete", message);
+		}
+
 		public void FindConnectionPoint(ref Guid riid, out UCOMIConnectionPoint ppCP)
 		{
 			if (riid != sinkType.GUID)
@@ -163,9 +173,7 @@ namespace SQLDMO
 					using (FileStream file = File.OpenRead(db.FilePath(kind)))
 						Copy(file, writer.BaseStream, file.Length, ref done, total);
 			}
-			if (total == 0)
-				NotifyPercent(100);
-			Notify("Complete", "BACKUP DATABASE successfully processed database '" + db.Name + "'.");
+			Finish(total, "BACKUP DATABASE successfully processed database '" + db.Name + "'.");
 		}
 	}
 
@@ -233,9 +241,10 @@ namespace SQLDMO
 			string[] pairs = Items(RelocateFiles);
 			for (int i = 0; i + 1 < pairs.Length; i += 2)
 				relocate[pairs[i]] = pairs[i + 1];
+			long total = 0;
 			using (BinaryReader reader = ReadHeader(out database, out startDate, out files))
 			{
-				long total = 0, done = 0;
+				long done = 0;
 				foreach (string[] file in files)
 					total += long.Parse(file[3]);
 				foreach (string[] file in files)
@@ -244,10 +253,8 @@ namespace SQLDMO
 					using (FileStream target = File.Create(path))
 						Copy(reader.BaseStream, target, long.Parse(file[3]), ref done, total);
 				}
-				if (total == 0)
-					NotifyPercent(100);
 			}
-			Notify("Complete", "RESTORE DATABASE successfully processed database '" + Database + "'.");
+			Finish(total, "RESTORE DATABASE successfully processed database '" + Database + "'.");
 		}
 	}
 
