@@ -162,6 +162,7 @@ namespace MSDEAssist {
 		}
 
 		public void Connect(string server, string username, string password) {
+			if (sqlServer != null) Disconnect();
 			try {
 				sqlServer = new SQLDMO.SQLServer2Class();
 				// An empty or null user name selects Windows authentication (LoginSecure), and no
@@ -195,7 +196,7 @@ namespace MSDEAssist {
 			try {
 				object dummy = System.Reflection.Missing.Value;
 				sqlServer = new SQLDMO.SQLServer2Class();
-				sqlServer.Start(false, dummy, dummy, dummy);
+				sqlServer.Start(false, server, dummy, dummy);
 				return true;
 			} catch (Exception ex) {
 				sqlServer = null;

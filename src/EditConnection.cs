@@ -49,15 +49,17 @@ namespace MSDEAssist
 
 		public static string Edit(string connection, string Caption, bool AllowDbEdit)
 		{
-			EditConnection frm = new EditConnection();
-			frm.ParseConnection(connection);
-			frm.Caption = Caption;
-			frm.AllowDbEdit = AllowDbEdit;
-			// Returns an empty string when the dialog is cancelled.
-			DialogResult result = frm.ShowDialog();
-			if (result == DialogResult.OK)
-				return frm.ConnectionString;
-			return "";
+			using (EditConnection frm = new EditConnection())
+			{
+				frm.ParseConnection(connection);
+				frm.Caption = Caption;
+				frm.AllowDbEdit = AllowDbEdit;
+				// Returns an empty string when the dialog is cancelled.
+				DialogResult result = frm.ShowDialog();
+				if (result == DialogResult.OK)
+					return frm.ConnectionString;
+				return "";
+			}
 		}
 
 		public static string Edit(string connection, string Caption)
@@ -126,8 +128,8 @@ namespace MSDEAssist
 						txtServer.Text = attrValue;
 						break;
 					case "integrated security":
-						// Any non-empty value selects Windows authentication.
-						if (attrValue != "")
+						// Any non-empty value but false or no selects Windows authentication.
+						if (attrValue != "" && attrValue.ToLower() != "false" && attrValue.ToLower() != "no")
 							chkWindowsAuth.Checked = true;
 						break;
 					case "initial catalog":

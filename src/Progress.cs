@@ -62,6 +62,13 @@ namespace MSDEAssist
 		}
 		private void OnProcessEnd(object sender,DMOHelper.ProgressEventArgs e)
 		{
+			// The window follows only the run it was opened for, so a later run on the same helper
+			// leaves it closed.
+			DMOHelper helper = (DMOHelper)sender;
+			helper.ProcessBegin	-= new MSDEAssist.DMOHelper.ProgressEventHandler(this.OnProcessBegin);
+			helper.ProcessEnd	-= new MSDEAssist.DMOHelper.ProgressEventHandler(this.OnProcessEnd);
+			helper.ProcessError	-= new MSDEAssist.DMOHelper.ProgressEventHandler(this.OnProcessError);
+			helper.PercentComplete -= new MSDEAssist.DMOHelper.ProgressEventHandler(this.OnProgress);
 			if(!errorsOccurred)
 			{
 				Message.Text	= "The operation is complete";

@@ -128,7 +128,14 @@ namespace MSDEAssist
  
 		private void cboServers_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			LoadDatabases();
+			try
+			{
+				LoadDatabases();
+			}
+			catch(Exception exThrown)
+			{
+				Globals.PublishError(exThrown);
+			}
 		}
  
 	}

@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
+using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 namespace MSDEAssist.Tests
@@ -40,6 +42,52 @@ namespace MSDEAssist.Tests
 			return file;
 		}
 
+		/// <summary>
+		/// Runs the action while a timer closes each modal window that opens, and counts those windows.
+		/// </summary>
+		int CountDialogs(ThreadStart action)
+		{
+			int count = 0;
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+			timer.Interval = 200;
+			timer.Tick += delegate
+			{
+				ArrayList modal = new ArrayList();
+				foreach (Form form in Application.OpenForms)
+					if (form.Modal && form.Visible)
+						modal.Add(form);
+				foreach (Form form in modal)
+				{
+					count++;
+					form.Close();
+				}
+			};
+			timer.Start();
+			try
+			{
+				action();
+			}
+			finally
+			{
+				timer.Dispose();
+			}
+			return count;
+		}
+
+		/// <summary>
+		/// The wizard lists a second instance, "localhost", which stops before the user picks it.
+		/// </summary>
+		void PickStoppedServer(Form wizard)
+		{
+			string stopped = Path.Combine(root, "localhost");
+			Directory.CreateDirectory(stopped);
+			wizard.Show();
+			Directory.Delete(stopped);
+			ComboBox servers = (ComboBox)wizard.Controls.Find("cboServers", true)[0];
+			Assert.Equal(1, CountDialogs(delegate { servers.SelectedIndex = 1; }));
+			wizard.Close();
+		}
+
 		[Fact]
 		public void BackupWritesTheDatabaseAndReportsProgressInOrder()
 		{
@@ -57,7 +105,17 @@ namespace MSDEAssist.Tests
 				Assert.Equal(100, events[events.Count - 2]);
 				Assert.Equal("end", events[events.Count - 1]);
 				Assert.Equal("Shop", dmo.ReadBackupHeader(file).Tables[0].Rows[0]["DatabaseName"]);
+
+				// Each run shows only its own progress window at the end.
+				Assert.Equal(2, CountDialogs(delegate
+				{
+					Progress.DisplayProgress("Backup Database", "first", dmo);
+					BackupShop(dmo);
+					Progress.DisplayProgress("Backup Database", "second", dmo);
+					BackupShop(dmo);
+				}));
 			}
+			PickStoppedServer(new frmBackup());
 		}
 
 		[Fact]
@@ -77,6 +135,7 @@ namespace MSDEAssist.Tests
 				dmo.RestoreDatabase("Shop2", file);
 				Assert.Equal(shopData, File.ReadAllBytes(restored));
 			}
+			PickStoppedServer(new frmRestore());
 		}
 
 		[Fact]
@@ -96,6 +155,8 @@ namespace MSDEAssist.Tests
 				Assert.Equal("Persist Security Info=False;Data Source=(local);User ID=sa;Password=pw;Initial Catalog=Shop;", dialog.ConnectionString);
 				dialog.ParseConnection("Server=(local);Integrated Security=SSPI");
 				Assert.Contains("Integrated Security=SSPI;", dialog.ConnectionString);
+				dialog.ParseConnection("Server=(local);Integrated Security=False;User ID=sa;Password=pw");
+				Assert.Contains("User ID=sa;Password=pw;", dialog.ConnectionString);
 			}
 			using (DMOHelper dmo = new DMOHelper())
 			{
