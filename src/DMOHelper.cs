@@ -138,12 +138,9 @@ namespace MSDEAssist {
 				}
 				// Only the key is lower-cased. Values keep their case, and a later duplicate key
 				// overrides an earlier one.
-				string value = parm.Substring(0, index).ToLower();
+				string key = parm.Substring(0, index).ToLower();
 				string data = parm.Substring(index + 1);
-				// IsInterned returns null for any key that is not an interned string, and null
-				// matches no case, so unknown keys are skipped. The literals in the cases are
-				// interned, so a matching lower-cased key resolves to the same string.
-				switch(string.IsInterned(value)) {
+				switch(key) {
 					case "server":
 					case "data source":
 						Server = data;
