@@ -282,15 +282,15 @@ namespace MSDEAssist {
 
 		public DataSet QueryResultsToDataSet(SQLDMO.QueryResults results) {
 			object dummy = System.Reflection.Missing.Value;
-			char ColumnSeparator = (char)0x0001;
+			char RowSeparator = (char)0x0001;
 			char FieldSeparator = (char)0x0002;
-			string value = results.GetRangeString(dummy, dummy, dummy, dummy, ColumnSeparator.ToString(), FieldSeparator.ToString(), dummy);
+			string value = results.GetRangeString(dummy, dummy, dummy, dummy, RowSeparator.ToString(), FieldSeparator.ToString(), dummy);
 			DataSet ds = new DataSet();
 			DataTable dt = ds.Tables.Add("Results");
 			// Records are split on 0x0001 and fields on 0x0002, the same separators passed to
 			// GetRangeString above. Record 0 supplies the column names, record 1 is skipped, and
 			// data starts at record 2. Every column is a trimmed string.
-			string[] rows = value.Split(ColumnSeparator);
+			string[] rows = value.Split(RowSeparator);
 			string[] line = rows[0].Split(FieldSeparator);
 			int i;
 			for(i = 0; i < line.Length; i++)
