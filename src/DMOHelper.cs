@@ -184,7 +184,6 @@ namespace MSDEAssist {
 				if (sqlServer == null) throw new InvalidOperationException(ERR_NOTCONNECTED);
 				sqlServer.DisConnect();
 			} finally {
-				// sqlServer is cleared whether or not Stop succeeded.
 				sqlServer = null;
 			}
 		}
@@ -272,7 +271,7 @@ namespace MSDEAssist {
 			if (masterDB == null) throw new Exception("Could not determine the default database file path");
 			// COM collections are 1-based, so this reads the first file of the first filegroup of
 			// master.
-			string path = ((SQLDMO._DBFile)masterDB.FileGroups.Item(1).DBFiles.Item(1)).PhysicalName;
+			string path = masterDB.FileGroups.Item(1).DBFiles.Item(1).PhysicalName;
 			// The file name is cut off but the trailing separator is kept. "C:\Data\master.mdf"
 			// gives "C:\Data\", and a path with no separator is returned unchanged.
 			int p = path.LastIndexOf(Path.DirectorySeparatorChar);
@@ -362,7 +361,7 @@ namespace MSDEAssist {
 			restore.Database = DatabaseName;
 			// ReplaceDatabase overwrites an existing database of the same name.
 			restore.ReplaceDatabase = true;
-			using (RestoreSink rs = new RestoreSink(this, restore)) {
+			using (new RestoreSink(this, restore)) {
 				try {
 					restore.SQLRestore(sqlServer);
 				} catch (Exception ex) {
