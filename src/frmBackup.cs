@@ -34,8 +34,6 @@ namespace MSDEAssist
 			base.Dispose( disposing );
 		}
  
-		#region Windows Form Designer generated code
-
 		private void frmBackup_Load(object sender, System.EventArgs e)
 		{
 			try
@@ -66,7 +64,6 @@ namespace MSDEAssist
 				Globals.PublishError(exThrown);
 			}		
 		}
-		#endregion
 
 		void LoadDatabases()
 		{
@@ -93,12 +90,7 @@ namespace MSDEAssist
 		public static void PerformBackup()
         {
             frmBackup fb = new frmBackup();
-
-            System.Windows.Forms.DialogResult dg = fb.ShowDialog();
-            if (dg == DialogResult.Cancel)
-            {
-            }
-
+            fb.ShowDialog();
         }
             
 		string BuildDefaultBackupName()

@@ -33,7 +33,6 @@ namespace MSDEAssist
 			}
 			base.Dispose( disposing );
 		}
-		#region Windows Form Designer generated code
 
 		private void frmRestore_Load(object sender, EventArgs e)
 		{
@@ -67,9 +66,6 @@ namespace MSDEAssist
 
 		}
 
-
-		#endregion
-
 		void LoadDatabases()
 		{
 			cboDatabase.Items.Clear();
@@ -91,13 +87,8 @@ namespace MSDEAssist
  
 		public static void PerformRestore()
         {
-            frmRestore fb = new frmRestore();
-
-            System.Windows.Forms.DialogResult dg = fb.ShowDialog();
-            if (dg == DialogResult.Cancel)
-            {
-            }
-
+            frmRestore fr = new frmRestore();
+            fr.ShowDialog();
         }
             
 		private void cmdRestore_Click(object sender, System.EventArgs e)
