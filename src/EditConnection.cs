@@ -89,9 +89,6 @@ namespace MSDEAssist
 				if (ShowErrors) MessageBox.Show(ex.Message,"Cannot connect to server");
 				return false;
 			}
-			finally 
-			{
-			}
 		}
 
 		internal void ParseConnection(string connection)
