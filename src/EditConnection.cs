@@ -25,14 +25,14 @@ namespace MSDEAssist
 		internal System.Windows.Forms.ComboBox cboDatabase;
 		private System.Windows.Forms.Label lblDatabase;
 		private System.Windows.Forms.TextBox txtServer;
-		private DMOHelper sqlApp;
+		private DMOHelper dmo;
 		private System.ComponentModel.Container components = null;
 		private bool isFormActive = false;
 
 		public EditConnection()
 		{
 			InitializeComponent();
-			sqlApp = new DMOHelper();
+			dmo = new DMOHelper();
 		}
 
 		protected override void Dispose( bool disposing )
@@ -79,9 +79,9 @@ namespace MSDEAssist
 			try
 			{
 				if (chkSQLAuth.Checked)
-					sqlApp.Connect(txtServer.Text, txtLogin.Text, txtPassword.Text);
+					dmo.Connect(txtServer.Text, txtLogin.Text, txtPassword.Text);
 				else
-					sqlApp.Connect(txtServer.Text, null, null);
+					dmo.Connect(txtServer.Text, null, null);
 				return true;
 			}
 			catch (Exception ex) 
@@ -319,7 +319,7 @@ namespace MSDEAssist
 				this.Cursor = Cursors.WaitCursor;
 				if (Connect(true))
 				{
-					object[] dbNames = (object[])sqlApp.Databases;
+					object[] dbNames = (object[])dmo.Databases;
 					cboDatabase.Items.AddRange(dbNames);
 				}
 			}
